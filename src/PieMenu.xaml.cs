@@ -15,6 +15,12 @@ namespace UniPie
         public PieMenu()
         {
             InitializeComponent();
+
+            // Hear each slice, so that its selection reaches SelectedSliceIndex.
+            for (int i = 0; i < NumberOfSlices; i++)
+            {
+                ((PieSlice)PieContainer.Children[i]).PropertyChanged += HandleSlicePropertyChanged;
+            }
         }
 
         //SliceDefinitions
@@ -58,9 +64,6 @@ namespace UniPie
             }
             set
             {
-                // Only this setter reaches HandlePropertyChanged, and SelectedSliceIndexChanged is
-                // empty. A value set through SetValue or a binding therefore leaves
-                // SelectedSliceDefinition unchanged.
                 if (value != this.SelectedSliceIndex)
                 {
                     this.SetValue(SelectedSliceIndexProperty, value);
@@ -70,6 +73,12 @@ namespace UniPie
         }
         private static void SelectedSliceIndexChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
+            //Continue only if d is a PieMenu.
+            PieMenu pie_menu = d as PieMenu;
+            if (null != pie_menu)
+            {
+                pie_menu.HandlePropertyChanged(e.Property.ToString());
+            }
         }
         //SelectedSliceDefinition
         public static readonly DependencyProperty SelectedSliceDefinitionProperty =
@@ -275,8 +284,8 @@ namespace UniPie
             {
                 if (this.SliceDefinitions != null)
                 {
-                    // Index 0 and -1 leave the definition as it was.
-                    if (SelectedSliceIndex > 0)
+                    // Index -1 leaves the definition as it was.
+                    if (SelectedSliceIndex >= 0)
                         SelectedSliceDefinition = this.SliceDefinitions[SelectedSliceIndex];
                 }
 
@@ -296,8 +305,8 @@ namespace UniPie
         public void UpdateAllSliceVisualStates()
         {
             PieSlice slice;
-            // Starting at 1 and stopping before 17 skips Slice0 and the ellipse path.
-            for (int i = 1; i < NumberOfSlices; i++)
+            // Stopping before 17 skips the ellipse path.
+            for (int i = 0; i < NumberOfSlices; i++)
             {
                 slice = (PieSlice)PieContainer.Children[i];
                 if (slice != null)
