@@ -236,7 +236,7 @@ namespace UniPie
                                 SelectedSliceIndex = int.Parse(split_name[1]);
                             }
 
-                            if (this.PreviousSelectedSliceIndex != -1)
+                            if (this.PreviousSelectedSliceIndex != -1 && this.PreviousSelectedSliceIndex != this.SelectedSliceIndex)
                             {
                                 // The index doubles as a child position because the slices are the
                                 // first seventeen children of PieContainer in number order. The
@@ -255,8 +255,8 @@ namespace UniPie
                     {
                         // Outside preview, a slice counts as selected only while its definition is
                         // enabled. Any deselection, or selecting a disabled slice, clears the
-                        // index to -1.
-                        if (slice.IsSelected && slice.Definition.IsEnabled)
+                        // index to -1. A slice with no definition counts as disabled.
+                        if (slice.IsSelected && slice.Definition != null && slice.Definition.IsEnabled)
                         {
                             string[] split_name = Regex.Split(slice.Name, @"\D+");
                             if (!string.IsNullOrEmpty(split_name[1]))
@@ -291,8 +291,8 @@ namespace UniPie
 
                 // The definition setter ignores the same object, so an edited definition at the
                 // same index raises nothing. The slice's visual states are refreshed directly
-                // instead.
-                PieSlice selectedSlice = (PieSlice)PieContainer.Children[SelectedSliceIndex];
+                // instead. Index -1 has no slice to refresh.
+                PieSlice selectedSlice = SelectedSliceIndex >= 0 ? (PieSlice)PieContainer.Children[SelectedSliceIndex] : null;
                 if (selectedSlice != null)
                 {
                     selectedSlice.UpdateVisualStates();
